@@ -106,9 +106,7 @@ public class RailMovement : MonoBehaviour {
             if(score % 100 == 0 && SpawnFrequency > 0.25f) {
                 CancelInvoke("spawnObstacle");
                 SpawnFrequency -= 0.05f;
-                // Rescheduling reuses firstSpawnSeconds, so each speedup also delays the next
-                // spawn by that amount.
-                InvokeRepeating("spawnObstacle", firstSpawnSeconds, SpawnFrequency);
+                InvokeRepeating("spawnObstacle", SpawnFrequency, SpawnFrequency);
             }
         }
     }
