@@ -80,7 +80,7 @@ public class SingleObstacle : MonoBehaviour {
         obstacleDrawer.transform.localPosition = Vector3.Lerp(transform1.localPosition,transform2.localPosition, animationdistance++ * animationSpeed);
         capsule1.size = new Vector2(1f, Vector3.Distance(transform1.localPosition, obstacleDrawer.transform.localPosition));
         // Half the lerp factor puts the collider's center midway along the drawn part.
-        capsule1.offset = Vector2.Lerp(transform1.localPosition,transform2.localPosition, animationdistance++ * animationSpeed * 0.5f);
+        capsule1.offset = Vector2.Lerp(transform1.localPosition,transform2.localPosition, (animationdistance++ - 1) * animationSpeed * 0.5f);
             // The phase moves on once the drawer is within 0.1 of the waypoint.
             if(Vector3.Distance(obstacleDrawer.transform.localPosition,transform2.localPosition) < 0.1f) {
                 animationPhase++;
@@ -92,7 +92,7 @@ public class SingleObstacle : MonoBehaviour {
         obstacleDrawer.transform.localPosition = Vector3.Lerp(transform2.localPosition,transform3.localPosition, animationdistance++ * animationSpeed);
         // This segment is horizontal, so the growing length goes in the width.
         capsule2.size = new Vector2(Vector3.Distance(transform2.localPosition, obstacleDrawer.transform.localPosition), 1f);
-        capsule2.offset = Vector2.Lerp(transform2.localPosition,transform3.localPosition, animationdistance++ * animationSpeed * 0.5f);
+        capsule2.offset = Vector2.Lerp(transform2.localPosition,transform3.localPosition, (animationdistance++ - 1) * animationSpeed * 0.5f);
             if(Vector3.Distance(obstacleDrawer.transform.localPosition,transform3.localPosition) < 0.1f) {
                 animationPhase++;
                 animationdistance = 0;
@@ -102,7 +102,7 @@ public class SingleObstacle : MonoBehaviour {
     if(animationPhase == 3) {
         obstacleDrawer.transform.localPosition = Vector3.Lerp(transform3.localPosition, transform4.localPosition, animationdistance++ * animationSpeed);
         capsule3.size = new Vector2(1f, Vector3.Distance(transform3.localPosition, obstacleDrawer.transform.localPosition));
-        capsule3.offset = Vector2.Lerp(transform3.localPosition, transform4.localPosition, animationdistance++ * animationSpeed * 0.5f);
+        capsule3.offset = Vector2.Lerp(transform3.localPosition, transform4.localPosition, (animationdistance++ - 1) * animationSpeed * 0.5f);
             if(Vector3.Distance(obstacleDrawer.transform.localPosition, transform4.localPosition) < 0.1f) {
                 // The counter is not reset here; phase 4 has no handler, so drawing stops.
                 animationPhase++;

@@ -209,8 +209,7 @@ public class JobTests
         {
             var length = Vector3.Distance(w[i], w[i + 1]);
             Near(i == 1 ? new Vector3(length, 1f, 0f) : new Vector3(1f, length, 0f), new Vector3(capsules[i].size.x, capsules[i].size.y, 0f));
-            // The counter rises twice a frame, so the last offset is 0.55 of the way along.
-            Near(Vector3.Lerp(w[i], w[i + 1], 0.55f), new Vector3(capsules[i].offset.x, capsules[i].offset.y, 0f));
+            Near(Vector3.Lerp(w[i], w[i + 1], 0.5f), new Vector3(capsules[i].offset.x, capsules[i].offset.y, 0f));
         }
     }
 
