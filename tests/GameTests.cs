@@ -1,4 +1,4 @@
-// A test a job of shared/jobs.md through the scene that example/ builds, then the rules the jobs rest on.
+// A test for each thing the game does, through the scene that example/ builds, then the rules those rest on.
 // The engine's state is static, as in Unity, so the tests run one at a time.
 using System;
 using System.Collections.Generic;
@@ -10,11 +10,11 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     const float Frame = 1f / 60f;
 
-    static JobTests() => Engine.scenes.Add(Scene.Build);
+    static GameTests() => Engine.scenes.Add(Scene.Build);
 
     static RailMovement Load()
     {
